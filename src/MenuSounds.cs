@@ -1,0 +1,42 @@
+using UnityEngine;
+
+[RequireComponent (typeof(AudioSource))]
+public class MenuSounds : MonoBehaviour {
+	public AudioClip changeSound;
+	public AudioClip confirmSound;
+	public AudioClip invalidSound;
+	public AudioClip cancelSound;
+	
+	public AudioClip menuMusic;
+	public AudioClip elevatorMusic;
+	
+	private AudioSource audios;
+	
+	// Use this for initialization
+	void Start () {
+		audios = GetComponent<AudioSource>();
+	}
+	
+	public void Change()
+	{
+		// Pitch is reset before each one-shot, so a pitch left on this source by other code does
+		// not alter menu sounds.
+		audios.pitch = 1f;
+		audios.PlayOneShot(changeSound, 0.7f);
+	}
+	public void Confirm()
+	{
+		audios.pitch = 1f;
+		audios.PlayOneShot(confirmSound, 0.75f);
+	}
+	public void Invalid()
+	{
+		audios.pitch = 1f;
+		audios.PlayOneShot(invalidSound, 0.8f);
+	}
+	public void Cancel()
+	{
+		audios.pitch = 1f;
+		audios.PlayOneShot(cancelSound);
+	}
+}
