@@ -1,0 +1,84 @@
+// Test helpers: a fresh start of the program for each test, and PlayerPrefs in a file of the test's own.
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Runtime.Loader;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public sealed class Game : IDisposable
+{
+	public readonly string PrefsFile;
+
+	/// <summary>Starts the program as a player would (inside Fresh.Run); prefsFile carries PlayerPrefs over from an earlier start.</summary>
+	public Game(string prefsFile = null)
+	{
+		PrefsFile = prefsFile ?? Path.Combine(Path.GetTempPath(), "kart-test-" + Guid.NewGuid() + ".prefs");
+		PlayerPrefs.path = PrefsFile;
+		Host.Start();
+	}
+
+	public void Wait(float seconds) { Host.Wait(seconds); }
+	public void Press(params KeyCode[] keys) { foreach (KeyCode k in keys) Host.Press(k); }
+	public void Do(params string[] commands) { foreach (string c in commands) Host.Command(c); }
+	public string Screen() { return Host.Show(); }
+
+	/// <summary>The highlighted button's text.</summary>
+	public string Highlighted()
+	{
+		var d = GUI.drawn;
+		for (int i = 0; i + 1 < d.Count; i++)
+			if (!string.IsNullOrEmpty(d[i].text) && d[i + 1].text == "" && d[i + 1].background != null && d[i + 1].background.name == "border") return d[i].text;
+		return null;
+	}
+
+	public bool Shows(string text) { return GUI.drawn.Any(d => d.text == text); }
+
+	/// <summary>From the title to the main menu, as a player: wait out the intro, press START.</summary>
+	public void ToMainMenu()
+	{
+		Wait(4.5f);
+		Press(KeyCode.Return);
+		Wait(2.5f);
+	}
+
+	public void Dispose()
+	{
+		Assert.Empty(Engine.Log);
+		File.Delete(PrefsFile);
+	}
+}
+
+/// <summary>
+/// Runs a test body (a lambda that captures nothing) with the game's, the example's and the engine's
+/// assemblies loaded anew, so the scripts' static state is that of a new process.
+/// </summary>
+public static class Fresh
+{
+	public static void Run(Action body)
+	{
+		var context = new Loader();
+		try
+		{
+			Assembly tests = context.LoadFromAssemblyPath(typeof(Fresh).Assembly.Location);
+			MethodBase method = tests.ManifestModule.ResolveMethod(body.Method.MetadataToken);
+			method.Invoke(method.IsStatic ? null : Activator.CreateInstance(method.DeclaringType, true), null);
+		}
+		catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
+		finally { context.Unload(); }
+	}
+
+	class Loader : AssemblyLoadContext
+	{
+		public Loader() : base(true) { }
+		protected override Assembly Load(AssemblyName name)
+		{
+			bool own = new[] { "tests", "example", "Assembly-CSharp", "UnityEngine" }.Contains(name.Name);
+			return own ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
+		}
+	}
+}
