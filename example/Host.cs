@@ -23,13 +23,13 @@ public static class Host
 		for (int i = 0; i < Mathf.RoundToInt(seconds * 60) && !Application.quitting; i++) Engine.Frame();
 	}
 
-	/// <summary>Holds a key for one frame, then releases it for one frame.</summary>
+	/// <summary>Holds a key for one frame, then releases it for two, so the menus see the release.</summary>
 	public static void Press(KeyCode key)
 	{
 		Input.SetKey(key, true);
 		Wait(1 / 60f);
 		Input.SetKey(key, false);
-		Wait(1 / 60f);
+		Wait(2 / 60f);
 	}
 
 	/// <summary>Carries out one command line; returns what it prints.</summary>
@@ -63,10 +63,10 @@ public static class Host
 		for (int i = 0; i < drawn.Count; i++)
 		{
 			GUIDraw d = drawn[i];
-			if (string.IsNullOrEmpty(d.text) || d.rect.x >= Screen.width || d.rect.x + d.rect.width <= 0) continue;
-			bool highlighted = i + 1 < drawn.Count && drawn[i + 1].text == "" && drawn[i + 1].background != null && drawn[i + 1].background.name == "border";
+			bool highlighted = d.text != null && i + 1 < drawn.Count && drawn[i + 1].text == "" && drawn[i + 1].background != null && drawn[i + 1].background.name == "border";
+			if (!highlighted && string.IsNullOrEmpty(d.text) || d.rect.x >= Screen.width || d.rect.x + d.rect.width <= 0) continue;
 			bool selected = d.backgroundColor.r > 0.9f && d.backgroundColor.g < 0.1f && d.backgroundColor.a > 0.5f;
-			s.AppendLine((highlighted ? "> " : "  ") + d.text.Replace("\n", " / ") + (selected ? " *" : ""));
+			s.AppendLine((highlighted ? "> " : "  ") + (d.text == "" ? "[ ]" : d.text.Replace("\n", " / ")) + (selected ? " *" : ""));
 		}
 		GUIDraw fade = drawn.LastOrDefault(d => d.text == "" && d.rect.width >= Screen.width && d.rect.height >= Screen.height);
 		if (fade != null && fade.backgroundColor.a > 0.005f) s.AppendLine("fade to black: " + fade.backgroundColor.a.ToString("F2", CultureInfo.InvariantCulture));

@@ -1923,7 +1923,7 @@ public class GUIController : MonoBehaviour {
 			{
 			// Grid cell i becomes ID 100 * (i / 4) + i % 4. Example: cell 6 is row 1, option 2,
 			// giving ID 102.
-			DrawMenuButton(100 * (i / 4) + i % 4, new Rect(w / 2 - h / 2 + (h / 4) * (i % 4), h / 3  + h / 64 + h / 10 * (i / 4), h / 4, h / 10), 0, "", TextAnchor.MiddleCenter, GameController.courseEnabled[i] == false ? 0 : -1, false);
+			DrawMenuButton(100 * (i / 4) + i % 4, new Rect(w / 2 - h / 2 + (h / 4) * (i % 4), h / 3  + h / 64 + h / 10 * (i / 4), h / 4, h / 10), 0, "", TextAnchor.MiddleCenter, GameController.courseEnabled[4 * (i % 4) + i / 4] == false ? 0 : -1, false);
 			}
 			mainStyle.fontSize = h / 20;
 			DrawMenuButton(400, new Rect(2 * w / 5, h / 4 + 9 * (h / 16) + h / 20, w / 5, h / 12), 0, "Back", TextAnchor.MiddleCenter, 1, false);
@@ -1943,10 +1943,8 @@ public class GUIController : MonoBehaviour {
 			{
 				if(menu_IDHighlighted != 400)
 				{
-					// This check uses row-major order (4 * row + option) while the scene and
-					// best-time lookups use 4 * option + row, so the two agree only on the grid
-					// diagonal.
-					if(!GameController.courseEnabled[menu_IDHighlighted % 100 + ((menu_IDHighlighted / 100) * 4)])
+					// Track slot 4 * option + row, as in the scene and best-time lookups.
+					if(!GameController.courseEnabled[4 * menu_optionHighlighted + menu_rowHighlighted])
 					{
 						sound.Invalid();
 					}

@@ -13,10 +13,12 @@ using Xunit;
 public sealed class Game : IDisposable
 {
 	public readonly string PrefsFile;
+	readonly bool ownPrefs;
 
 	/// <summary>Starts the program as a player would (inside Fresh.Run); prefsFile carries PlayerPrefs over from an earlier start.</summary>
 	public Game(string prefsFile = null)
 	{
+		ownPrefs = prefsFile == null;
 		PrefsFile = prefsFile ?? Path.Combine(Path.GetTempPath(), "kart-test-" + Guid.NewGuid() + ".prefs");
 		PlayerPrefs.path = PrefsFile;
 		Host.Start();
@@ -36,7 +38,20 @@ public sealed class Game : IDisposable
 		return null;
 	}
 
+	public string LastSound() { return AudioSource.played.LastOrDefault(); }
+
 	public bool Shows(string text) { return GUI.drawn.Any(d => d.text == text); }
+
+	/// <summary>From the main menu's first row: a mode's screens up to character select, for one player on the first keyboard.</summary>
+	public void ToCharacterSelect(int mainMenuRow)
+	{
+		for (int i = 0; i < mainMenuRow; i++) Press(KeyCode.DownArrow);
+		Press(KeyCode.Return);
+		if (mainMenuRow == 2) Press(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.Return);
+		for (int i = 0; i < 6; i++) Press(KeyCode.DownArrow);
+		Press(KeyCode.RightArrow, KeyCode.Return);
+		Wait(0.3f);
+	}
 
 	/// <summary>From the title to the main menu, as a player: wait out the intro, press START.</summary>
 	public void ToMainMenu()
@@ -49,7 +64,7 @@ public sealed class Game : IDisposable
 	public void Dispose()
 	{
 		Assert.Empty(Engine.Log);
-		File.Delete(PrefsFile);
+		if (ownPrefs) File.Delete(PrefsFile);
 	}
 }
 
