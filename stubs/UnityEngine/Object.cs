@@ -83,6 +83,10 @@ namespace UnityEngine
 		public Component GetComponent(Type type) { return components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed); }
 		public Component GetComponent(string type) { return components.FirstOrDefault(c => c.GetType().Name == type && !c.destroyed); }
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+		public T[] GetComponentsInChildren<T>() where T : Component
+		{
+			return components.OfType<T>().Where(c => !c.destroyed).Concat(transform.children.ToArray().SelectMany(t => t.gameObject.GetComponentsInChildren<T>())).ToArray();
+		}
 
 		public Component AddComponent(Type type)
 		{
