@@ -1332,7 +1332,7 @@ public class kartController : MonoBehaviour
 			
 			if(initialBoost>=2.9f && initialBoost<=100)
 			{
-				Instantiate(itemPrefabs[2],transform.position,transform.rotation);
+				(Instantiate(itemPrefabs[2],transform.position,transform.rotation) as GameObject).GetComponent<itemHolding>().owner=gameObject;
 				// 999 is outside every range above, so the spawn happens only once in the
 				// half-second window.
 				initialBoost=999;				

@@ -53,6 +53,30 @@ public sealed class Game : IDisposable
 		Wait(0.3f);
 	}
 
+	public kartController Kart(int racer) { return GameController.racer[racer].car.GetComponent<kartController>(); }
+
+	/// <summary>Runs frames until every racer with a kart has finished, or the time runs out.</summary>
+	public void UntilAllFinished(float maxSeconds)
+	{
+		for (float t = 0; t < maxSeconds && GameController.racer.Any(r => r.car != null && !r.car.GetComponent<kartController>().finished); t += 0.5f) Wait(0.5f);
+	}
+
+	/// <summary>Puts a kart on the loop across a checkpoint, as if it had driven there, and lets the triggers see it.</summary>
+	public void CrossCheckpoint(int racer, int order)
+	{
+		GameController.racer[racer].car.transform.position = Scenes.OnLoop(60 * order, Scenes.LoopRadius) + new Vector3(0, 1.2f, 0);
+		Wait(0.1f);
+	}
+
+	/// <summary>Time Trials on the first course for one player on the first keyboard, up to the race's intro.</summary>
+	public void ToTimeTrial()
+	{
+		ToMainMenu();
+		ToCharacterSelect(1);
+		Press(KeyCode.D, KeyCode.D, KeyCode.Return);
+		Wait(2);
+	}
+
 	/// <summary>From the title to the main menu, as a player: wait out the intro, press START.</summary>
 	public void ToMainMenu()
 	{

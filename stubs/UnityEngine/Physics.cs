@@ -142,18 +142,43 @@ namespace UnityEngine
 		const float SidewaysGrip = 12;
 		static HashSet<KeyValuePair<BoxCollider, BoxCollider>> touching = new HashSet<KeyValuePair<BoxCollider, BoxCollider>>();
 
-		static IEnumerable<BoxCollider> Boxes() { return Engine.All<BoxCollider>().Where(b => b.enabled); }
+		/// <summary>A box as placed in the world when the physics scene was last read.</summary>
+		class Placed
+		{
+			public BoxCollider box;
+			public Rigidbody body;
+			public Vector3 center, half, extents;
+			public Quaternion inverse;
+		}
+
+		static Placed[] scene;
+		static int sceneFrame = -1;
+		static float sceneFixedTime = -1;
+
+		/// <summary>The enabled boxes on active objects, read once a frame and at each fixed step, as the engine syncs its physics scene.</summary>
+		static Placed[] Boxes()
+		{
+			if (sceneFrame != Time.frameCount || sceneFixedTime != Time.fixedTime) Read();
+			return scene;
+		}
+
+		static void Read()
+		{
+			scene = Engine.All<BoxCollider>().Where(b => b.enabled).Select(b => new Placed { box = b, body = b.attachedRigidbody, center = b.WorldCenter, half = b.HalfSize, extents = b.Extents, inverse = Quaternion.Inverse(b.transform.rotation) }).ToArray();
+			sceneFrame = Time.frameCount;
+			sceneFixedTime = Time.fixedTime;
+		}
 
 		/// <summary>The nearest non-trigger box the ray hits within maxDistance; a box the ray starts inside is not hit.</summary>
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Cast(ray, maxDistance, Boxes(), out hitInfo); }
 
-		static bool Cast(Ray ray, float maxDistance, IEnumerable<BoxCollider> boxes, out RaycastHit hitInfo)
+		static bool Cast(Ray ray, float maxDistance, Placed[] boxes, out RaycastHit hitInfo)
 		{
 			hitInfo = new RaycastHit { distance = float.PositiveInfinity };
-			foreach (BoxCollider box in boxes.Where(b => !b.isTrigger))
+			foreach (Placed p in boxes)
 			{
-				Quaternion inverse = Quaternion.Inverse(box.transform.rotation);
-				Vector3 o = inverse * (ray.origin - box.WorldCenter), d = inverse * ray.direction, h = box.HalfSize;
+				if (p.box.isTrigger || !p.box) continue;
+				Vector3 o = p.inverse * (ray.origin - p.center), d = p.inverse * ray.direction, h = p.half;
 				if (Mathf.Abs(o.x) <= h.x && Mathf.Abs(o.y) <= h.y && Mathf.Abs(o.z) <= h.z) continue;
 				float near = 0, far = maxDistance;
 				bool miss = false;
@@ -166,14 +191,15 @@ namespace UnityEngine
 					far = Mathf.Min(far, Mathf.Max(t1, t2));
 					miss = near > far;
 				}
-				if (!miss && near < hitInfo.distance) hitInfo = new RaycastHit { collider = box, distance = near, point = ray.origin + ray.direction * near };
+				if (!miss && near < hitInfo.distance) hitInfo = new RaycastHit { collider = p.box, distance = near, point = ray.origin + ray.direction * near };
 			}
 			return hitInfo.collider != null;
 		}
 
 		internal static void Step(float dt)
 		{
-			BoxCollider[] ground = Boxes().Where(b => !b.isTrigger && b.attachedRigidbody == null).ToArray();
+			Read();
+			Placed[] ground = scene.Where(p => !p.box.isTrigger && p.body == null).ToArray();
 			foreach (Rigidbody body in Engine.All<Rigidbody>().Where(b => !b.isKinematic).ToArray())
 			{
 				if (body.useGravity) body.velocity += gravity * dt;
@@ -187,7 +213,7 @@ namespace UnityEngine
 			Pair();
 		}
 
-		static void Roll(Rigidbody body, WheelCollider[] wheels, BoxCollider[] ground, float dt)
+		static void Roll(Rigidbody body, WheelCollider[] wheels, Placed[] ground, float dt)
 		{
 			float lift = float.NegativeInfinity;
 			foreach (WheelCollider w in wheels)
@@ -231,14 +257,14 @@ namespace UnityEngine
 		}
 
 		/// <summary>A body without wheels lands on the top of a static box under it.</summary>
-		static void Rest(Rigidbody body, BoxCollider[] ground)
+		static void Rest(Rigidbody body, Placed[] ground)
 		{
 			BoxCollider own = body.GetComponent<BoxCollider>();
 			if (own == null || !own.enabled || own.isTrigger || body.velocity.y > 0) return;
 			Vector3 c = own.WorldCenter, e = own.Extents;
-			foreach (BoxCollider g in ground)
+			foreach (Placed g in ground)
 			{
-				Vector3 gc = g.WorldCenter, ge = g.Extents;
+				Vector3 gc = g.center, ge = g.extents;
 				float top = gc.y + ge.y;
 				if (Mathf.Abs(c.x - gc.x) < e.x + ge.x && Mathf.Abs(c.z - gc.z) < e.z + ge.z && c.y - e.y < top && c.y > top - ge.y)
 				{
@@ -251,17 +277,16 @@ namespace UnityEngine
 		/// <summary>Trigger enter, stay and exit, and collision enter, for boxes that overlap, as Unity pairs them.</summary>
 		static void Pair()
 		{
-			BoxCollider[] boxes = Boxes().ToArray();
+			Read();
 			var now = new HashSet<KeyValuePair<BoxCollider, BoxCollider>>();
-			var bodies = boxes.ToDictionary(b => b, b => b.attachedRigidbody);
-			for (int i = 0; i < boxes.Length; i++)
-				for (int j = i + 1; j < boxes.Length; j++)
+			for (int i = 0; i < scene.Length; i++)
+				for (int j = i + 1; j < scene.Length; j++)
 				{
-					BoxCollider a = boxes[i], b = boxes[j];
-					Rigidbody ra = bodies[a], rb = bodies[b];
+					BoxCollider a = scene[i].box, b = scene[j].box;
+					Rigidbody ra = scene[i].body, rb = scene[j].body;
 					bool trigger = a.isTrigger || b.isTrigger;
 					if (ra == rb || !trigger && (ra == null || ra.isKinematic) && (rb == null || rb.isKinematic)) continue;
-					Vector3 d = a.WorldCenter - b.WorldCenter, ea = a.Extents, eb = b.Extents;
+					Vector3 d = scene[i].center - scene[j].center, ea = scene[i].extents, eb = scene[j].extents;
 					if (Mathf.Abs(d.x) >= ea.x + eb.x || Mathf.Abs(d.y) >= ea.y + eb.y || Mathf.Abs(d.z) >= ea.z + eb.z) continue;
 					var key = new KeyValuePair<BoxCollider, BoxCollider>(a, b);
 					now.Add(key);
@@ -273,7 +298,7 @@ namespace UnityEngine
 					}
 					else if (!was)
 					{
-						Vector3 point = (a.WorldCenter + b.WorldCenter) / 2;
+						Vector3 point = (scene[i].center + scene[j].center) / 2;
 						Vector3 va = ra == null ? Vector3.zero : ra.velocity, vb = rb == null ? Vector3.zero : rb.velocity;
 						Send(a, "OnCollisionEnter", new Collision { collider = b, rigidbody = rb, relativeVelocity = va - vb, contacts = new[] { new ContactPoint { point = point } } });
 						Send(b, "OnCollisionEnter", new Collision { collider = a, rigidbody = ra, relativeVelocity = vb - va, contacts = new[] { new ContactPoint { point = point } } });
