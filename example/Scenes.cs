@@ -213,6 +213,15 @@ public static class Scenes
 		explosion.AddComponent<explosionControl>();
 		explosion.AddComponent<DestroyAfterTime>().timeBeforeDestrucion = 2;
 
+		GameObject box = Obj("Item Box", holder, "Item Box");
+		Box(box, new Vector3(2, 2, 2), true);
+		itemBox item = box.AddComponent<itemBox>();
+		item.destructionParticles = Effect("Item Box Pieces", holder, 1);
+		item.objectsToRotate = new[] { Obj("Box Shell", box.transform), Obj("Question Mark", box.transform) };
+		for (int i = 0; i < 4; i++)
+			for (int j = -1; j <= 1; j++)
+				Placed("Item Box Creator", OnLoop(45 + 90 * i, LoopRadius + 6 * j), Along(45 + 90 * i)).AddComponent<itemBoxCreator>().itemBoxObj = box;
+
 		GameObject starts = Placed("Starting Positions", OnLoop(0, LoopRadius), Quaternion.identity, "Starts");
 		startingPositionsController grid = starts.AddComponent<startingPositionsController>();
 		grid.StartingPositions = Enumerable.Range(0, 8).Select(i => Placed("Spot " + (i + 1), new Vector3(5 + 3.5f * i, 1.5f, -LoopRadius + (i % 2 == 0 ? -3 : 3)), Quaternion.identity, "Untagged", starts.transform)).ToArray();

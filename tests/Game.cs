@@ -68,6 +68,34 @@ public sealed class Game : IDisposable
 		Wait(0.1f);
 	}
 
+	/// <summary>
+	/// A VS race on the first course for two players on the two keyboards and no CPUs, with the item
+	/// mode given by its place in the race setup's row (4 Normal, 5 Boring, 6 Crazy), up to the start.
+	/// </summary>
+	public void ToTwoPlayerRace(int itemMode)
+	{
+		ToMainMenu();
+		Press(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return);
+		Press(KeyCode.RightArrow, KeyCode.Return, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.Return);
+		for (int i = 0; i < 6; i++) Press(KeyCode.DownArrow);
+		Press(KeyCode.RightArrow, KeyCode.Return);
+		Wait(0.3f);
+		Press(KeyCode.D, KeyCode.D, KeyCode.RightArrow, KeyCode.RightArrow);
+		Press(KeyCode.DownArrow, KeyCode.Return, KeyCode.DownArrow);
+		for (int i = 0; i < itemMode; i++) Press(KeyCode.RightArrow);
+		Press(KeyCode.Return, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.Return, KeyCode.Return);
+		Wait(2);
+		Press(KeyCode.Return);
+		Wait(7.6f);
+	}
+
+	/// <summary>Puts a kart into the box of an item box creator (0 to 11) and lets the triggers see it.</summary>
+	public void IntoItemBox(int racer, int creator)
+	{
+		GameController.racer[racer].car.transform.position = Engine.All<itemBoxCreator>().ElementAt(creator).transform.position + new Vector3(0, 1.2f, 0);
+		Wait(0.1f);
+	}
+
 	/// <summary>Time Trials on the first course for one player on the first keyboard, up to the race's intro.</summary>
 	public void ToTimeTrial()
 	{

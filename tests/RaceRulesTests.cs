@@ -52,20 +52,9 @@ public class RaceRulesTests
 		{
 			using (var game = new Game())
 			{
-				game.ToMainMenu();
-				game.Press(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return);
-				game.Press(KeyCode.RightArrow, KeyCode.Return, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.Return);
-				for (int i = 0; i < 6; i++) game.Press(KeyCode.DownArrow);
-				game.Press(KeyCode.RightArrow, KeyCode.Return);
-				game.Wait(0.3f);
-				game.Press(KeyCode.D, KeyCode.D, KeyCode.RightArrow, KeyCode.RightArrow);
-				game.Press(KeyCode.DownArrow, KeyCode.Return);
+				game.ToTwoPlayerRace(4);
 				Assert.False(GameController.cpusEnabled);
-				game.Press(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.Return, KeyCode.Return);
-				game.Wait(2);
 				Assert.Equal(2, GameController.totalPlayers);
-				game.Press(KeyCode.Return);
-				game.Wait(7.6f);
 				for (int lap = 0; lap < 3; lap++)
 					for (int cp = 0; cp < 6; cp++) game.CrossCheckpoint(0, cp);
 				game.CrossCheckpoint(0, 0);

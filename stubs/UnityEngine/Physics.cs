@@ -149,6 +149,25 @@ namespace UnityEngine
 			public Rigidbody body;
 			public Vector3 center, half, extents;
 			public Quaternion inverse;
+			public Vector3[] axes;
+		}
+
+		/// <summary>Whether two placed boxes overlap, by the separating axis test.</summary>
+		static bool Overlap(Placed a, Placed b)
+		{
+			Vector3 d = b.center - a.center;
+			if (Mathf.Abs(d.x) >= a.extents.x + b.extents.x || Mathf.Abs(d.y) >= a.extents.y + b.extents.y || Mathf.Abs(d.z) >= a.extents.z + b.extents.z) return false;
+			var tests = new List<Vector3>(a.axes.Concat(b.axes));
+			foreach (Vector3 x in a.axes)
+				foreach (Vector3 y in b.axes)
+					if (Vector3.Cross(x, y).sqrMagnitude > 1e-6f) tests.Add(Vector3.Cross(x, y).normalized);
+			foreach (Vector3 l in tests)
+			{
+				float ra = a.half.x * Mathf.Abs(Vector3.Dot(a.axes[0], l)) + a.half.y * Mathf.Abs(Vector3.Dot(a.axes[1], l)) + a.half.z * Mathf.Abs(Vector3.Dot(a.axes[2], l));
+				float rb = b.half.x * Mathf.Abs(Vector3.Dot(b.axes[0], l)) + b.half.y * Mathf.Abs(Vector3.Dot(b.axes[1], l)) + b.half.z * Mathf.Abs(Vector3.Dot(b.axes[2], l));
+				if (Mathf.Abs(Vector3.Dot(d, l)) >= ra + rb) return false;
+			}
+			return true;
 		}
 
 		static Placed[] scene;
@@ -164,7 +183,8 @@ namespace UnityEngine
 
 		static void Read()
 		{
-			scene = Engine.All<BoxCollider>().Where(b => b.enabled).Select(b => new Placed { box = b, body = b.attachedRigidbody, center = b.WorldCenter, half = b.HalfSize, extents = b.Extents, inverse = Quaternion.Inverse(b.transform.rotation) }).ToArray();
+			scene = Engine.All<BoxCollider>().Where(b => b.enabled).Select(b => new Placed { box = b, body = b.attachedRigidbody, center = b.WorldCenter, half = b.HalfSize, extents = b.Extents, inverse = Quaternion.Inverse(b.transform.rotation),
+				axes = new[] { b.transform.right, b.transform.up, b.transform.forward } }).ToArray();
 			sceneFrame = Time.frameCount;
 			sceneFixedTime = Time.fixedTime;
 		}
@@ -286,8 +306,7 @@ namespace UnityEngine
 					Rigidbody ra = scene[i].body, rb = scene[j].body;
 					bool trigger = a.isTrigger || b.isTrigger;
 					if (ra == rb || !trigger && (ra == null || ra.isKinematic) && (rb == null || rb.isKinematic)) continue;
-					Vector3 d = scene[i].center - scene[j].center, ea = scene[i].extents, eb = scene[j].extents;
-					if (Mathf.Abs(d.x) >= ea.x + eb.x || Mathf.Abs(d.y) >= ea.y + eb.y || Mathf.Abs(d.z) >= ea.z + eb.z) continue;
+					if (!Overlap(scene[i], scene[j])) continue;
 					var key = new KeyValuePair<BoxCollider, BoxCollider>(a, b);
 					now.Add(key);
 					bool was = touching.Contains(key);
