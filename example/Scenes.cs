@@ -202,7 +202,7 @@ public static class Scenes
 			rainbow.newFogColor = new Color(0.1f, 0, 0.2f);
 			rainbow.newSkybox = Mat("space sky");
 			rainbow.rainbowMusic = Clip("rainbow music");
-			rainbow.Rainbowify = new[] { ground, pad };
+			rainbow.Rainbowify = new[] { ground, pad, sign };
 			rainbow.Hide = new[] { sign, parking };
 		}
 
@@ -245,7 +245,7 @@ public static class Scenes
 		cam.AddComponent<cameraBehavior>().lookAt = kart;
 		imageEffectsManager effects = cam.AddComponent<imageEffectsManager>();
 		effects.ImageEffects = new MonoBehaviour[] { cam.AddComponent<DepthOfField>() };
-		effects.MotionBlur = new MonoBehaviour[0];
+		effects.MotionBlur = new MonoBehaviour[] { cam.AddComponent<MotionBlur>() };
 		k.myCamera = cam;
 
 		GameObject model = Obj("Kart Model", kart.transform);

@@ -89,6 +89,46 @@ public sealed class Game : IDisposable
 		Wait(7.6f);
 	}
 
+	/// <summary>
+	/// A VS race on a course for the given number of players (keyboards first, then joysticks 1 and 2)
+	/// with CPUs, the class at its place in the race setup's first row, up to the start; from the title,
+	/// or from the main menu's first row.
+	/// </summary>
+	public void ToVsRace(int players, int raceClass, int courseRow = 0, string loadingKey = null, bool fromTitle = true)
+	{
+		Do("joysticks " + Mathf.Max(0, players - 2));
+		if (fromTitle) ToMainMenu();
+		Press(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return);
+		if (players == 2) Press(KeyCode.RightArrow);
+		if (players > 2) Press(KeyCode.DownArrow);
+		if (players == 4) Press(KeyCode.RightArrow);
+		Press(KeyCode.Return, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.Return);
+		for (int i = 0; i < 6; i++) Press(KeyCode.DownArrow);
+		Press(KeyCode.RightArrow, KeyCode.Return);
+		Wait(0.3f);
+		Press(KeyCode.D, KeyCode.D);
+		if (players > 1) Press(KeyCode.RightArrow, KeyCode.RightArrow);
+		for (int j = 3; j <= players; j++) Press(KeyCode.Joystick1Button0 + 20 * (j - 3), KeyCode.Joystick1Button0 + 20 * (j - 3));
+		Wait(0.3f);
+		for (int i = 0; i < raceClass; i++) Press(KeyCode.RightArrow);
+		Press(KeyCode.Return, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.Return);
+		for (int i = 0; i < courseRow; i++) Press(KeyCode.DownArrow);
+		if (loadingKey != null) Do("hold " + loadingKey);
+		Press(KeyCode.Return);
+		Wait(2);
+		if (loadingKey != null) Do("release " + loadingKey);
+		Press(KeyCode.Return);
+		Wait(7.6f);
+	}
+
+	/// <summary>Drives a kart over every checkpoint in order for the laps given, from just behind the finish line.</summary>
+	public void Laps(int racer, int laps)
+	{
+		for (int lap = 0; lap < laps; lap++)
+			for (int cp = 0; cp < 6; cp++) CrossCheckpoint(racer, cp);
+		CrossCheckpoint(racer, 0);
+	}
+
 	/// <summary>Puts a kart into the box of an item box creator (0 to 11) and lets the triggers see it.</summary>
 	public void IntoItemBox(int racer, int creator)
 	{

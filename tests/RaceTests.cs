@@ -91,6 +91,7 @@ public class RaceTests
 					var byProgress = GameController.racer.OrderByDescending(r => r.car.GetComponent<kartController>().rawPosition).Select(r => (int)r.place);
 					Assert.Equal(Enumerable.Range(1, 8), byProgress);
 					game.UntilAllFinished(300);
+					if (race == 4) Assert.Contains("thunder", AudioSource.played);
 					game.Wait(3.5f);
 					game.Press(KeyCode.Return);
 					game.Wait(2.5f);
@@ -106,7 +107,9 @@ public class RaceTests
 				game.Wait(5);
 				Assert.Equal(2, Application.loadedLevel);
 				Assert.Equal(4 * (10 + 8 + 6 + 4 + 3 + 2 + 1), GameController.racer.Sum(r => r.points));
-				Assert.True(game.Shows("Try Again!") || game.Shows("Congratuations!"));
+				Assert.True(game.Shows("Try Again!"));
+				Assert.Equal("sad sky", RenderSettings.skybox.name);
+				Assert.False(GameObject.Find("Trophy").GetComponent<Renderer>().enabled);
 				Assert.Contains(GUI.drawn, d => d.texture != null && d.texture.name.StartsWith("rank "));
 				game.Press(KeyCode.Return);
 				game.Wait(2.5f);
