@@ -54,7 +54,7 @@ public static class Host
 
 	static KeyCode Key(string name) { return (KeyCode)Enum.Parse(typeof(KeyCode), name, true); }
 
-	/// <summary>The scene and the screen: texts in draw order (">" marks the highlighted button, "*" a selected option), textures, GUIText and TextMesh texts, sounds played and errors logged since the last show.</summary>
+	/// <summary>The scene and the screen: texts in draw order (">" marks the highlighted button, "*" a selected option), textures, the cameras drawing and their screen areas, the sky, GUIText and TextMesh texts, sounds played and errors logged since the last show.</summary>
 	public static string Show()
 	{
 		var s = new StringBuilder();
@@ -71,6 +71,8 @@ public static class Host
 		GUIDraw fade = drawn.LastOrDefault(d => d.text == "" && d.rect.width >= Screen.width && d.rect.height >= Screen.height);
 		if (fade != null && fade.backgroundColor.a > 0.005f) s.AppendLine("fade to black: " + fade.backgroundColor.a.ToString("F2", CultureInfo.InvariantCulture));
 		s.AppendLine("textures: " + string.Join(", ", drawn.Where(d => d.texture != null && d.color.a > 0.005f).Select(d => d.texture.name)));
+		s.AppendLine("cameras: " + string.Join(", ", Engine.All<Camera>().Where(c => c.enabled).Select(c => c.name + " " + c.rect.x + "," + c.rect.y + " " + c.rect.width + "x" + c.rect.height + (c.projectionMatrix.m00 < 0 ? " mirrored" : ""))));
+		if (RenderSettings.skybox != null) s.AppendLine("sky: " + RenderSettings.skybox.name);
 		s.AppendLine("texts: " + string.Join(" | ", Engine.All<GUIText>().Select(t => t.text).Concat(Engine.All<TextMesh>().Select(t => t.text)).Select(t => t.Replace("\n", " / "))));
 		s.AppendLine("sounds: " + string.Join(", ", AudioSource.played));
 		AudioSource.played.Clear();
