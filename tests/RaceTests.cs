@@ -86,10 +86,12 @@ public class RaceTests
 					game.Wait(2);
 					Assert.Equal(3 + race, Application.loadedLevel);
 					game.Wait(20);
+					game.Press(KeyCode.Escape);
 					int[] places = GameController.racer.Select(r => (int)r.place).OrderBy(p => p).ToArray();
 					Assert.Equal(Enumerable.Range(1, 8), places);
 					var byProgress = GameController.racer.OrderByDescending(r => r.car.GetComponent<kartController>().rawPosition).Select(r => (int)r.place);
 					Assert.Equal(Enumerable.Range(1, 8), byProgress);
+					game.Press(KeyCode.Backspace);
 					game.UntilAllFinished(300);
 					if (race == 4) Assert.Contains("thunder", AudioSource.played);
 					game.Wait(3.5f);

@@ -32,8 +32,7 @@ namespace UnityEngine
 			if (go) go.transform.root.gameObject.kept = true;
 		}
 
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Clone(original, position, rotation, true); }
-		public static Object Instantiate(Object original) { return Engine.Clone(original, Vector3.zero, Quaternion.identity, false); }
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Clone(original, position, rotation); }
 
 		/// <summary>Components of the type on active game objects.</summary>
 		public static Object[] FindObjectsOfType(Type type) { return Engine.Live().Where(c => type.IsInstanceOfType(c) && c.gameObject.activeInHierarchy).ToArray(); }
