@@ -15,8 +15,7 @@ public class ExtrasTests
 				game.Wait(4.5f);
 				game.Do("hold Insert", "hold L", "press Keypad9", "release L", "release Insert");
 				Assert.Equal(9, Racer.charNames.Length);
-				game.Press(KeyCode.Return);
-				game.Wait(2.5f);
+				game.Next(2.5f);
 				game.ToCharacterSelect(0);
 				Assert.True(game.Shows("Lucario"));
 			}
@@ -44,8 +43,7 @@ public class ExtrasTests
 				Assert.True(game.Kart(0).time > raceTime);
 				game.Press(KeyCode.Escape, KeyCode.DownArrow);
 				Assert.Equal("Quit To Menu", game.Highlighted());
-				game.Press(KeyCode.Return);
-				game.Wait(2.5f);
+				game.Next(2.5f);
 				Assert.Equal(1, Application.loadedLevel);
 				Assert.Equal(GameController.GUIModes.MainMenu, GameController.GUIMode);
 				Assert.Equal(1, Time.timeScale);
@@ -125,8 +123,7 @@ public class ExtrasTests
 				game.ToMainMenu();
 				game.Press(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return);
 				for (int i = 0; i < 8; i++) game.Press(KeyCode.RightArrow);
-				game.Press(KeyCode.Return);
-				game.Wait(1.5f);
+				game.Next(1.5f);
 				GUIDraw counter = GUI.drawn.Single(d => d.text != null && d.text.StartsWith("FPS ") && char.IsDigit(d.text[4]));
 				Assert.InRange(counter.rect.x, 0, Screen.width - 1);
 				Assert.Equal("FPS 60.0", counter.text);
@@ -172,8 +169,7 @@ public class ExtrasTests
 				game.ToCharacterSelect(1);
 				game.Press(KeyCode.D, KeyCode.D, KeyCode.DownArrow);
 				game.Do("hold R");
-				game.Press(KeyCode.Return);
-				game.Wait(2);
+				game.Next(2);
 				Assert.Equal(5, Application.loadedLevel);
 				Assert.Equal("Roundabout", GameController.trackName);
 				Assert.NotNull(GameObject.Find("Sign"));
@@ -235,16 +231,12 @@ public class ExtrasTests
 				for (int race = 1; race <= 4; race++)
 				{
 					game.Wait(2);
-					game.Press(KeyCode.Return);
-					game.Wait(7.6f);
+					game.Next(7.6f);
 					game.Laps(0, GameController.numberOfLaps);
 					game.Wait(3.5f);
-					game.Press(KeyCode.Return);
-					game.Wait(2.5f);
-					game.Press(KeyCode.Return);
-					game.Wait(2.5f);
-					game.Press(KeyCode.Return);
-					game.Wait(0.5f);
+					game.Next(2.5f);
+					game.Next(2.5f);
+					game.Next(0.5f);
 					game.Press(KeyCode.Return);
 				}
 				game.Wait(5);

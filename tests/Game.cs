@@ -26,6 +26,8 @@ public sealed class Game : IDisposable
 
 	public void Wait(float seconds) { Host.Wait(seconds); }
 	public void Press(params KeyCode[] keys) { foreach (KeyCode k in keys) Host.Press(k); }
+	/// <summary>Confirms with Return, then lets the screen play for the seconds given.</summary>
+	public void Next(float seconds) { Press(KeyCode.Return); Wait(seconds); }
 	public void Do(params string[] commands) { foreach (string c in commands) Host.Command(c); }
 	public string Screen() { return Host.Show(); }
 

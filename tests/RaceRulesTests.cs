@@ -15,8 +15,7 @@ public class RaceRulesTests
 			using (var game = new Game(prefs))
 			{
 				game.ToTimeTrial();
-				game.Press(KeyCode.Return);
-				game.Wait(7.6f);
+				game.Next(7.6f);
 				kartController kart = game.Kart(0);
 				game.CrossCheckpoint(0, 0);
 				Assert.Equal(1, kart.highestLap);
@@ -34,8 +33,7 @@ public class RaceRulesTests
 					for (int cp = 1; cp <= 6; cp++) game.CrossCheckpoint(0, cp % 6);
 				Assert.True(kart.finished);
 				game.Wait(3.5f);
-				game.Press(KeyCode.Return);
-				game.Wait(1.5f);
+				game.Next(1.5f);
 				Assert.True(game.Shows("Results"));
 				Assert.False(game.Shows("NEW BEST!"));
 				Assert.Equal(1f, GameController.bestTimes[0, 0]);
@@ -55,13 +53,10 @@ public class RaceRulesTests
 				game.ToTwoPlayerRace(4);
 				Assert.False(GameController.cpusEnabled);
 				Assert.Equal(2, GameController.totalPlayers);
-				for (int lap = 0; lap < 3; lap++)
-					for (int cp = 0; cp < 6; cp++) game.CrossCheckpoint(0, cp);
-				game.CrossCheckpoint(0, 0);
+				game.Laps(0, 3);
 				Assert.True(game.Kart(0).finished && game.Kart(1).finished);
 				game.Wait(3.5f);
-				game.Press(KeyCode.Return);
-				game.Wait(2.5f);
+				game.Next(2.5f);
 				Assert.True(game.Shows("+ 10") && game.Shows("+ 5"));
 				Assert.Equal(new short[] { 10, 5 }, new[] { GameController.racer[0].points, GameController.racer[1].points });
 			}

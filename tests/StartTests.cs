@@ -19,14 +19,12 @@ public class StartTests
 				Assert.True(GUIController.metric);
 				Assert.True(GameController.racer[1].isAI && !GameController.racer[0].isAI);
 				game.Wait(1);
-				game.Press(KeyCode.Return);
-				game.Wait(3.5f);
+				game.Next(3.5f);
 				Assert.Equal(0, Application.loadedLevel);
 				Assert.True(game.Shows("START"));
 				Assert.StartsWith("V 1.0 (2015-6-1)", Engine.All<GUIText>().Single().text);
 				Assert.All(Engine.All<TextMesh>(), t => Assert.NotEmpty(t.text));
-				game.Press(KeyCode.Return);
-				game.Wait(1.5f);
+				game.Next(1.5f);
 				Assert.Equal(1, Application.loadedLevel);
 				Assert.Equal("Grand Prix", game.Highlighted());
 				Assert.Contains("sounds: confirm", game.Screen());
