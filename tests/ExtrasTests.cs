@@ -225,9 +225,7 @@ public class ExtrasTests
 		{
 			using (var game = new Game())
 			{
-				game.ToMainMenu();
-				game.ToCharacterSelect(0);
-				game.Press(KeyCode.D, KeyCode.D, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.Return);
+				game.ToGrandPrix();
 				for (int race = 1; race <= 4; race++)
 				{
 					game.Wait(2);

@@ -138,6 +138,14 @@ public sealed class Game : IDisposable
 		Wait(0.1f);
 	}
 
+	/// <summary>A Grand Prix of the first cup at 100cc for one player on the first keyboard, from the title up to its first course.</summary>
+	public void ToGrandPrix()
+	{
+		ToMainMenu();
+		ToCharacterSelect(0);
+		Press(KeyCode.D, KeyCode.D, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.Return);
+	}
+
 	/// <summary>Time Trials on the first course for one player on the first keyboard, up to the race's intro.</summary>
 	public void ToTimeTrial()
 	{
