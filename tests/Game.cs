@@ -44,12 +44,18 @@ public sealed class Game : IDisposable
 
 	public bool Shows(string text) { return GUI.drawn.Any(d => d.text == text); }
 
-	/// <summary>From the main menu's first row: a mode's screens up to character select, for one player on the first keyboard.</summary>
-	public void ToCharacterSelect(int mainMenuRow)
+	/// <summary>From the main menu's first row: a mode's screens up to character select, for the players given in VS Race (keyboards first, then joysticks) or one player on the first keyboard.</summary>
+	public void ToCharacterSelect(int mainMenuRow, int players = 1)
 	{
 		for (int i = 0; i < mainMenuRow; i++) Press(KeyCode.DownArrow);
 		Press(KeyCode.Return);
-		if (mainMenuRow == 2) Press(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.Return);
+		if (mainMenuRow == 2)
+		{
+			if (players == 2) Press(KeyCode.RightArrow);
+			if (players > 2) Press(KeyCode.DownArrow);
+			if (players == 4) Press(KeyCode.RightArrow);
+			Press(KeyCode.Return, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.Return);
+		}
 		for (int i = 0; i < 6; i++) Press(KeyCode.DownArrow);
 		Press(KeyCode.RightArrow, KeyCode.Return);
 		Wait(0.3f);
@@ -77,11 +83,7 @@ public sealed class Game : IDisposable
 	public void ToTwoPlayerRace(int itemMode)
 	{
 		ToMainMenu();
-		Press(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return);
-		Press(KeyCode.RightArrow, KeyCode.Return, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.Return);
-		for (int i = 0; i < 6; i++) Press(KeyCode.DownArrow);
-		Press(KeyCode.RightArrow, KeyCode.Return);
-		Wait(0.3f);
+		ToCharacterSelect(2, 2);
 		Press(KeyCode.D, KeyCode.D, KeyCode.RightArrow, KeyCode.RightArrow);
 		Press(KeyCode.DownArrow, KeyCode.Return, KeyCode.DownArrow);
 		for (int i = 0; i < itemMode; i++) Press(KeyCode.RightArrow);
@@ -100,14 +102,7 @@ public sealed class Game : IDisposable
 	{
 		Do("joysticks " + Mathf.Max(0, players - 2));
 		if (fromTitle) ToMainMenu();
-		Press(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return);
-		if (players == 2) Press(KeyCode.RightArrow);
-		if (players > 2) Press(KeyCode.DownArrow);
-		if (players == 4) Press(KeyCode.RightArrow);
-		Press(KeyCode.Return, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.Return);
-		for (int i = 0; i < 6; i++) Press(KeyCode.DownArrow);
-		Press(KeyCode.RightArrow, KeyCode.Return);
-		Wait(0.3f);
+		ToCharacterSelect(2, players);
 		Press(KeyCode.D, KeyCode.D);
 		if (players > 1) Press(KeyCode.RightArrow, KeyCode.RightArrow);
 		for (int j = 3; j <= players; j++) Press(KeyCode.Joystick1Button0 + 20 * (j - 3), KeyCode.Joystick1Button0 + 20 * (j - 3));

@@ -62,11 +62,7 @@ public class SetupScreensTests
 			using (var game = new Game())
 			{
 				game.ToMainMenu();
-				game.Press(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return);
-				game.Press(KeyCode.RightArrow, KeyCode.Return, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.Return);
-				for (int i = 0; i < 6; i++) game.Press(KeyCode.DownArrow);
-				game.Press(KeyCode.RightArrow, KeyCode.Return);
-				game.Wait(0.3f);
+				game.ToCharacterSelect(2, 2);
 				game.Press(KeyCode.S);
 				game.Wait(0.05f);
 				Assert.True(game.Shows("Nagol (P1)") && game.Shows("Nagol (P2)"));
