@@ -106,7 +106,7 @@ public class shell : MonoBehaviour {
 		if(nextWaypoint != null){
 			headingTo = nextWaypoint.transform.position;
 		}
-		if(type == ShellTypes.Blue){
+		if(type == ShellTypes.Blue && nextWaypoint != null){
 			headingTo = nextWaypoint.transform.position + new Vector3 (0, 8, 0);
 		}
 	}
@@ -167,9 +167,9 @@ public class shell : MonoBehaviour {
 				nextWaypoint = possibleWayponts[0];
 				currentWaypointPath = 0;
 			}else{
-				if(currentWaypointPath == 0){
+				if(currentWaypointPath == 0 && target != null){
 					// At a fork, the shell first takes the target kart's branch, so it follows the
-					// same route; this needs a target.
+					// same route.
 					currentWaypointPath = target.GetComponent<kartController>().currentWaypointPath;
 				}
 				if(currentWaypointPath == 0){

@@ -150,6 +150,30 @@ public class ItemRulesTests
 	}
 
 	[Fact]
+	public void AShellWithNoTargetTakesABranchAtAFork()
+	{
+		Fresh.Run(() =>
+		{
+			using (var game = new Game())
+			{
+				game.ToTwoPlayerRace(4);
+				// The course forks after waypoint 7: a second branch of order 8 beside the first.
+				GameObject first = GameObject.Find("Waypoint 8");
+				GameObject second = Object.Instantiate(first, first.transform.position + new Vector3(0, 0, 30), first.transform.rotation) as GameObject;
+				first.GetComponent<AIwaypointController>().trackID = 1;
+				second.GetComponent<AIwaypointController>().trackID = 2;
+				game.Kart(0).myItem = 5;
+				game.Do("hold LeftShift", "wait 0.1");
+				shell held = Object.FindObjectsOfType<shell>().Single();
+				Assert.Null(held.target);
+				GameController.racer[0].car.transform.position = GameObject.Find("Waypoint 7").transform.position + new Vector3(0, 1.2f, 0);
+				game.Wait(0.1f);
+				Assert.Contains(held.nextWaypoint, new[] { first, second });
+			}
+		});
+	}
+
+	[Fact]
 	public void LightningStripsTheOthersWhoDropTheirBoostsAsPickupsAndEffectsGoAway()
 	{
 		Fresh.Run(() =>
