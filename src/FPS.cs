@@ -18,7 +18,7 @@ public class FPS : MonoBehaviour{
 		// A while loop is used so that a frame longer than one second still uses up the whole
 		// interval.
 		while(interval <= 0f){
-			fps = frames / timetorender;
+			if(frames > 0) fps = frames / timetorender;
 			interval += 1f;
 			timetorender = 0;
 			frames = 0;

@@ -163,7 +163,7 @@ public class GameController : MonoBehaviour
 				for (int j = 0; j < totalPlayers; j++)
 				{
 					if (racer[j].car != null)
-						if (!found && !isAlreadySorted[j] && racer[j].car.GetComponent<kartController>().rawPosition == positions[i])
+						if (!found && !isAlreadySorted[j] && (racer[j].car.GetComponent<kartController>().finished ? 99999 - racer[j].car.GetComponent<kartController>().time : racer[j].car.GetComponent<kartController>().rawPosition) == positions[i])
 						{
 							isAlreadySorted[j] = true;
 							found = true;

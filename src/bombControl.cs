@@ -5,8 +5,11 @@ public class bombControl : MonoBehaviour {
 	/// The fuse is set when the object is created, so each bomb goes off between 3 and 5 seconds
 	/// later unless it hits something first.
 	/// </summary>
-	float timer = Random.Range(3f, 5f);
+	float timer;
 	public GameObject explosionPrefab;
+	void Awake () {
+		timer = Random.Range(3f, 5f);
+	}
 	void Update () {
 		timer -= Time.deltaTime;
 		if(timer <= 0){

@@ -30,8 +30,8 @@ public class kartController : MonoBehaviour
 	private sbyte checkpointPassedLast=-1;
 	private sbyte checkpointPassedHighest=-1;
 	public int checkpointsPassed=-1;
-	public GameObject nextWaypoint=new GameObject();
-	private GameObject lastWaypoint=new GameObject();
+	public GameObject nextWaypoint;
+	private GameObject lastWaypoint;
 	private Vector3 headingTo;
 	public float rawPosition=0;
 	
@@ -97,7 +97,7 @@ public class kartController : MonoBehaviour
 	
 	public GameObject[] characterPrefabs = new GameObject[9];
 	
-	public GameObject kartModelGameObjectVisual= new GameObject();
+	public GameObject kartModelGameObjectVisual;
 	public Mesh[] kartModels = new Mesh[6];
 	
 	//Items
@@ -1599,8 +1599,8 @@ public class kartController : MonoBehaviour
 		
 		// Each frame the wheel angle closes one-eighth of the gap. Only that step is applied as a
 		// rotation to wheels 0 and 1.
-		wheelRotation+= (wheelRotationGoal-wheelRotation)/8;
 		wheelRotationDifference=(wheelRotationGoal-wheelRotation)/8;
+		wheelRotation+= (wheelRotationGoal-wheelRotation)/8;
 		
 		Wheels[0].transform.Rotate(axleVector, wheelRotationDifference,Space.World);
 		Wheels[1].transform.Rotate(axleVector, wheelRotationDifference,Space.World);

@@ -3,7 +3,7 @@ using UnityEngine;
 public class startingPositionsController : MonoBehaviour {
 
 	public GameObject[] StartingPositions = new GameObject[8];
-	public GameObject kartObj = new GameObject();
+	public GameObject kartObj;
 	
 	public void InitCars () {
 		// A value of -1 marks an empty grid slot, and the second loop skips those slots.
