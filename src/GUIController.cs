@@ -393,8 +393,8 @@ public class GUIController : MonoBehaviour {
 		}
 		
 		// Shared cursor movement is disabled on in-race screens, on character select (which uses
-		// per-player input), and when GUIMode is 0.
-		bool canChangeSelection = !(GameController.GUIMode == GameController.GUIModes.TrophyScreen || GameController.GUIMode == GameController.GUIModes.Countdown || GameController.GUIMode == GameController.GUIModes.InRace || GameController.GUIMode == GameController.GUIModes.RaceStandings || GameController.GUIMode == GameController.GUIModes.RaceFinish || GameController.GUIMode == GameController.GUIModes.RaceIntro || GameController.GUIMode == 0 || GameController.GUIMode == GameController.GUIModes.CharacterSelect);
+		// per-player input), and when GUIMode is Nothing.
+		bool canChangeSelection = !(GameController.GUIMode == GameController.GUIModes.TrophyScreen || GameController.GUIMode == GameController.GUIModes.Countdown || GameController.GUIMode == GameController.GUIModes.InRace || GameController.GUIMode == GameController.GUIModes.RaceStandings || GameController.GUIMode == GameController.GUIModes.RaceFinish || GameController.GUIMode == GameController.GUIModes.RaceIntro || GameController.GUIMode == GameController.GUIModes.Nothing || GameController.GUIMode == GameController.GUIModes.CharacterSelect);
 		if(up && menu_rowHighlighted > 0)
 		{
 			if(canChangeSelection)
@@ -1408,9 +1408,8 @@ public class GUIController : MonoBehaviour {
 					}
 					else
 					{
-						// Cast to byte because GrandPrix is assumed to be enum value 0; rows 0 and
-						// 1 are where Grand Prix and Time Trials sit on the main menu.
-						if((byte)GameController.GameMode == 0)
+						// Rows 0 and 1 are where Grand Prix and Time Trials sit on the main menu.
+						if(GameController.GameMode == GameController.GameModes.GrandPrix)
 						{
 							menu_rowHighlighted = 0;
 						}
@@ -1464,7 +1463,7 @@ public class GUIController : MonoBehaviour {
 					}
 					else
 					{
-						if((byte)GameController.GameMode == 0)
+						if(GameController.GameMode == GameController.GameModes.GrandPrix)
 						{
 							menu_rowHighlighted = 0;
 						}
@@ -1667,7 +1666,7 @@ public class GUIController : MonoBehaviour {
 				menu_rowHighlighted = 0;
 				menu_optionHighlighted = 0;
 				gc.InitializeRacers(GameController.humanPlayers, GameController.cpusEnabled, GameController.cpuDifficulty);
-				if((byte)GameController.GameMode == 0)
+				if(GameController.GameMode == GameController.GameModes.GrandPrix)
 				{
 					GameController.GUIMode = GameController.GUIModes.SelectCup;
 				}
@@ -2496,8 +2495,7 @@ public class GUIController : MonoBehaviour {
 						GameController.GUIMode = GameController.GUIModes.Nothing;
 						if(GameController.currentRaceNumber != GameController.numberOfRaces)
 						{
-							// Cast to byte because Choose is assumed to be enum value 0.
-							if((byte)GameController.CourseSelectMode == 0)
+							if(GameController.CourseSelectMode == GameController.CourseSelectModes.Choose)
 							{
 								GameController.GUIMode = GameController.GUIModes.CourseSelect;
 							}
@@ -2652,7 +2650,7 @@ public class GUIController : MonoBehaviour {
 				}
 			}
 			
-			if((byte)GameController.GameMode == 0)
+			if(GameController.GameMode == GameController.GameModes.GrandPrix)
 			{
 				if(cup >= 1 && cup <= 3)
 				{
@@ -2706,7 +2704,7 @@ public class GUIController : MonoBehaviour {
 				}
 			}
 			
-			if((byte)GameController.GameMode == 0)
+			if(GameController.GameMode == GameController.GameModes.GrandPrix)
 			{
 				GUI.DrawTexture(new Rect(w - h / 2 - h / 40, h / 4, 0.45f * h, h / 4), cupLogos[menu_cupSelected], ScaleMode.StretchToFill);
 				mainStyle.fontSize = h / 32;
@@ -2715,7 +2713,7 @@ public class GUIController : MonoBehaviour {
 			
 			mainStyle.font = font[0];
 			mainStyle.fontSize = h / 20;
-			if(animationTimer >= 0.5f && (byte)GameController.GameMode == 0)
+			if(animationTimer >= 0.5f && GameController.GameMode == GameController.GameModes.GrandPrix)
 			{
 				DrawMenuButton(-1, new Rect(w - h / 2 - h / 40, 6.2f * h / 12, h / 2, h / 14), 0, "Rank", TextAnchor.MiddleCenter, 0, false);
 			

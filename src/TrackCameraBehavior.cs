@@ -185,7 +185,7 @@ public class TrackCameraBehavior : MonoBehaviour {
 		
 		
 		// Runs every frame once a finish time reaches 0.1s, so placings keep being copied. Grand
-		// prix (mode 0) stores player 1's place for the current race.
+		// prix stores player 1's place for the current race.
 		if (GameController.raceOver ||
 		    Mathf.Min(GameObject.FindGameObjectWithTag("GameController").GetComponent<GUIController>().timeFinished) >= 0.1f)
 		{
@@ -193,7 +193,7 @@ public class TrackCameraBehavior : MonoBehaviour {
 			{
 				GameController.racer[i].lastRacePosition = GameController.racer[i].place;
 				
-				if ((byte)GameController.GameMode == 0 && i == 0) 
+				if (GameController.GameMode == GameController.GameModes.GrandPrix && i == 0) 
 				{
 					GameController.grandPrixResults[GameController.currentRaceNumber - 1] = GameController.racer[i].place;
 				}
