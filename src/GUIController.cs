@@ -927,7 +927,7 @@ public class GUIController : MonoBehaviour {
 						// Opens the editor with the cursor on row 9, which holds the Save and
 						// Reset buttons in that screen's layout.
 						menu_rowHighlighted = 9;
-						menu_optionHighlighted = (byte)0;
+						menu_optionHighlighted = 0;
 						animationTimer = 0;
 						GameController.GUIMode = GameController.GUIModes.EditControlsMenu;
 						break;
@@ -978,7 +978,7 @@ public class GUIController : MonoBehaviour {
 				if(menu_IDHighlighted != cScreen)
 				{
 					menu_rowHighlighted = (byte)(menu_numberOfRows - 1);
-					menu_optionHighlighted = (byte)0;
+					menu_optionHighlighted = 0;
 				}
 				else
 				{
@@ -2347,11 +2347,11 @@ public class GUIController : MonoBehaviour {
 							mainStyle.fontSize = h / 20;
 								if(GameController.GUIMode == GameController.GUIModes.RaceFinish)
 								{
-									GUI.Label(new Rect(w / 2 - h / 3, h / 20 + i * (h / 10), h / 2, h / 12), GameController.racer[(int)racerAtPosition[i - 1]].getRacerName(GameController.racer, racerAtPosition[i - 1]), mainStyle);
+									GUI.Label(new Rect(w / 2 - h / 3, h / 20 + i * (h / 10), h / 2, h / 12), GameController.racer[racerAtPosition[i - 1]].getRacerName(GameController.racer, racerAtPosition[i - 1]), mainStyle);
 								}
 								else
 								{
-									GUI.Label(new Rect(w / 2 - h / 3, h / 20 + i * (h / 10), h / 2, h / 12), GameController.racer[(int)racerLeaderboardPosition[i - 1]].getRacerName(GameController.racer, racerLeaderboardPosition[i - 1]), mainStyle);
+									GUI.Label(new Rect(w / 2 - h / 3, h / 20 + i * (h / 10), h / 2, h / 12), GameController.racer[racerLeaderboardPosition[i - 1]].getRacerName(GameController.racer, racerLeaderboardPosition[i - 1]), mainStyle);
 									
 								}
 								GUI.Label(new Rect(w / 2 - h / 2 + (h / 25), h / 20 + i * (h / 10), h / 10, h / 12), i + ".", mainStyle);
@@ -2365,7 +2365,7 @@ public class GUIController : MonoBehaviour {
 								}
 								else
 								{
-								GUI.Label(new Rect(w / 2 + h / 4, h / 20 + i * (h / 10), h / 5, h / 12), GameController.racer[(int)racerLeaderboardPosition[i - 1]].points + "", mainStyle);
+								GUI.Label(new Rect(w / 2 + h / 4, h / 20 + i * (h / 10), h / 5, h / 12), GameController.racer[racerLeaderboardPosition[i - 1]].points + "", mainStyle);
 								}
 							}
 						}
@@ -2501,7 +2501,7 @@ public class GUIController : MonoBehaviour {
 							}
 							else if(GameController.CourseSelectMode == GameController.CourseSelectModes.RandomOrder)
 							{
-							gc.GoToScene(GameController.randomCourseOrder[(int)GameController.currentRaceNumber] + 3);
+							gc.GoToScene(GameController.randomCourseOrder[GameController.currentRaceNumber] + 3);
 							}
 							else if(GameController.sceneChangingTo + 1 <= 19)
 							{
@@ -2660,7 +2660,7 @@ public class GUIController : MonoBehaviour {
 				else
 				{
 					text = "Try Again!";
-					trophy.place = (byte)4;
+					trophy.place = 4;
 				}
 			}
 			
@@ -2684,7 +2684,7 @@ public class GUIController : MonoBehaviour {
 					
 					
 					GUI.backgroundColor = transparentBlack;
-					if(!GameController.racer[(int)racerLeaderboardPosition[i]].isAI)
+					if(!GameController.racer[racerLeaderboardPosition[i]].isAI)
 					{
 						GUI.backgroundColor = new Color(0.9f, 0, 0, 0.9f);
 					}
@@ -2693,13 +2693,13 @@ public class GUIController : MonoBehaviour {
 					GUI.backgroundColor = Color.clear;
 					mainStyle.font = font[1];
 					mainStyle.fontSize = h / 22;
-					GUI.Label(new Rect(startX + w / 40 + h / 24, h / 4 + (h / 12 * i), h / 2, h / 14), GameController.racer[(int)racerLeaderboardPosition[i]].getRacerName(GameController.racer, racerLeaderboardPosition[i]), mainStyle);
+					GUI.Label(new Rect(startX + w / 40 + h / 24, h / 4 + (h / 12 * i), h / 2, h / 14), GameController.racer[racerLeaderboardPosition[i]].getRacerName(GameController.racer, racerLeaderboardPosition[i]), mainStyle);
 					
 					GUI.Label(new Rect(startX + w / 40, h / 4 + (h / 12 * i), h / 10, h / 14), (i + 1) + ".", mainStyle);
 					
 					mainStyle.alignment = TextAnchor.MiddleRight;
 					
-					GUI.Label(new Rect(startX + w / 40 + h / 3 - h / 25, h / 4 + (h / 12 * i), h / 6, h / 14), GameController.racer[(int)racerLeaderboardPosition[i]].points + "", mainStyle);
+					GUI.Label(new Rect(startX + w / 40 + h / 3 - h / 25, h / 4 + (h / 12 * i), h / 6, h / 14), GameController.racer[racerLeaderboardPosition[i]].points + "", mainStyle);
 				
 				}
 			}
@@ -2948,7 +2948,7 @@ public class GUIController : MonoBehaviour {
 	/// </summary>
 	private void DrawItemRoulette(byte racerID, byte screenPos, bool large)
 	{
-		if(GameController.racer[(int)racerID].car.GetComponent<kartController>().finished)
+		if(GameController.racer[racerID].car.GetComponent<kartController>().finished)
 		return;
 		
 		int x = 0;
@@ -2965,7 +2965,7 @@ public class GUIController : MonoBehaviour {
 		x = (w / 2) * (screenPos % 2) + (h / 25);
 		y = (h / 2) * (screenPos / 2) + (h / 25);
 		
-		byte itemID = GameController.racer[(int)racerID].car.GetComponent<kartController>().myItem;
+		byte itemID = GameController.racer[racerID].car.GetComponent<kartController>().myItem;
 		
 		if(itemID != 0)
 		{
@@ -2982,7 +2982,7 @@ public class GUIController : MonoBehaviour {
 	/// </summary>
 	private void DrawLapTimes(byte racerID, byte screenPos)
 	{
-		if(!GameController.racer[(int)racerID].car.GetComponent<kartController>().finished)
+		if(!GameController.racer[racerID].car.GetComponent<kartController>().finished)
 		return;
 		
 		int x = 0;
@@ -3016,10 +3016,10 @@ public class GUIController : MonoBehaviour {
 		y = (h / 4) - (pictureHeight / 2);
 		}
 		
-		if(timeFinished[(int)racerID] <= 1)
+		if(timeFinished[racerID] <= 1)
 		{
-		GUI.color = new Color(1, 1, 1, 1 - timeFinished[(int)racerID] % 1);
-		float add = (0.5f - timeFinished[(int)racerID] % 1) * (h / 18f) + (h / 12f);
+		GUI.color = new Color(1, 1, 1, 1 - timeFinished[racerID] % 1);
+		float add = (0.5f - timeFinished[racerID] % 1) * (h / 18f) + (h / 12f);
 		
 		GUI.DrawTexture(new Rect(x - add * 2, y + pictureHeight / 3 - add, pictureWidth + add * 4, pictureHeight / 3 + add * 2), countdownFinishTextures[4]);
 		
@@ -3030,7 +3030,7 @@ public class GUIController : MonoBehaviour {
 		
 		// Example: 1.1 s after finishing, the factor is 4 * 1.1 - 4 = 0.4, so the panel is at 40%
 		// height.
-		pictureHeight = (int)(pictureHeight * Mathf.Min(Mathf.Max(4 * timeFinished[(int)racerID] - 4, 0.1f), 1));
+		pictureHeight = (int)(pictureHeight * Mathf.Min(Mathf.Max(4 * timeFinished[racerID] - 4, 0.1f), 1));
 		
 		GUI.backgroundColor = transparentBlack;
 	
@@ -3040,7 +3040,7 @@ public class GUIController : MonoBehaviour {
 		// Slot 0 stands for the total time and slots 1 to 9 for laps; a time of 0 means no entry.
 		for(int i = 0; i < 10; i ++)
 		{
-			float time = GameController.racer[(int)racerID].car.GetComponent<kartController>().lapTime[i];
+			float time = GameController.racer[racerID].car.GetComponent<kartController>().lapTime[i];
 			
 			if(time != 0)
 			{
@@ -3054,7 +3054,7 @@ public class GUIController : MonoBehaviour {
 				}
 				else
 				{
-				time = GameController.racer[(int)racerID].car.GetComponent<kartController>().time;
+				time = GameController.racer[racerID].car.GetComponent<kartController>().time;
 				GUI.Label(new Rect(x + pictureWidth / 10, y + (i + 0.25f) * (pictureHeight / (GameController.numberOfLaps + 2f)), pictureWidth / 5f, pictureHeight / 10f), "TIME", mainStyle);
 				}
 				mainStyle.alignment = TextAnchor.MiddleCenter;
@@ -3167,7 +3167,7 @@ public class GUIController : MonoBehaviour {
 				mainStyle.font = font[1];
 				mainStyle.fontSize = (int)(pictureHeight * 0.9f);
 						
-				GUI.Label(new Rect(x + pictureWidth * 0.5f + pictureHeight * 0.68f, y + pictureHeight * 0.1f, pictureHeight * 0.6f, pictureHeight * 0.8f), Mathf.RoundToInt(!metric ? speedMPH : (float)speedKMPH).ToString("D3"), mainStyle);
+				GUI.Label(new Rect(x + pictureWidth * 0.5f + pictureHeight * 0.68f, y + pictureHeight * 0.1f, pictureHeight * 0.6f, pictureHeight * 0.8f), Mathf.RoundToInt(!metric ? speedMPH : speedKMPH).ToString("D3"), mainStyle);
 				}
 				else
 				{
@@ -3179,7 +3179,7 @@ public class GUIController : MonoBehaviour {
 				mainStyle.font = font[1];
 				mainStyle.fontSize = (int)(pictureHeight * 0.9f);
 						
-				GUI.Label(new Rect(x + pictureWidth * 0.75f + pictureHeight * 0.68f, y + pictureHeight * 0.1f, pictureHeight * 0.6f, pictureHeight * 0.8f), Mathf.RoundToInt(!metric ? speedMPH : (float)speedKMPH).ToString("D3"), mainStyle);
+				GUI.Label(new Rect(x + pictureWidth * 0.75f + pictureHeight * 0.68f, y + pictureHeight * 0.1f, pictureHeight * 0.6f, pictureHeight * 0.8f), Mathf.RoundToInt(!metric ? speedMPH : speedKMPH).ToString("D3"), mainStyle);
 				}
 			}
 		}
@@ -3225,7 +3225,7 @@ public class GUIController : MonoBehaviour {
 			
 			for(int i = 0; i < 2; i ++)
 			{
-			float speedKMPH = Mathf.Abs(GameController.racer[(int)racerID].car.GetComponent<Rigidbody>().velocity.magnitude * 2.16f);
+			float speedKMPH = Mathf.Abs(GameController.racer[racerID].car.GetComponent<Rigidbody>().velocity.magnitude * 2.16f);
 			float speedMPH = speedKMPH * 0.621371f;
 			mainStyle.font = font[0];
 			mainStyle.fontSize = h / 30;
@@ -3238,7 +3238,7 @@ public class GUIController : MonoBehaviour {
 				mainStyle.font = font[1];
 				if(drawRPM)
 				{
-				GUI.Label(new Rect(x, y + h / 30, pictureWidth - h / 12, pictureHeight), Mathf.RoundToInt(Mathf.Abs(GameController.racer[(int)racerID].car.GetComponent<kartController>().WheelColliders[2].rpm)).ToString("D4"), mainStyle);
+				GUI.Label(new Rect(x, y + h / 30, pictureWidth - h / 12, pictureHeight), Mathf.RoundToInt(Mathf.Abs(GameController.racer[racerID].car.GetComponent<kartController>().WheelColliders[2].rpm)).ToString("D4"), mainStyle);
 				}
 				mainStyle.fontSize = h / 9;
 				GUI.Label(new Rect(x, y - h / 50, pictureWidth, pictureHeight), Mathf.RoundToInt(!metric ? speedMPH : speedKMPH).ToString(), mainStyle);
@@ -3254,9 +3254,9 @@ public class GUIController : MonoBehaviour {
 		// After every human has been finished for 0.5 s, the badge switches to the final position,
 		// lastRacePosition, in place of the live one.
 		if(Mathf.Min(timeFinished) >= 0.5f)
-		GUI.DrawTexture(new Rect(x, y, pictureWidth, pictureHeight), placeTextures[GameController.racer[(int)racerID].lastRacePosition - 1], ScaleMode.StretchToFill);
+		GUI.DrawTexture(new Rect(x, y, pictureWidth, pictureHeight), placeTextures[GameController.racer[racerID].lastRacePosition - 1], ScaleMode.StretchToFill);
 		else
-		GUI.DrawTexture(new Rect(x, y, pictureWidth, pictureHeight), placeTextures[GameController.racer[(int)racerID].place - 1], ScaleMode.StretchToFill);
+		GUI.DrawTexture(new Rect(x, y, pictureWidth, pictureHeight), placeTextures[GameController.racer[racerID].place - 1], ScaleMode.StretchToFill);
 	}
 	
 	/// <summary>

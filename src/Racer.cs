@@ -44,9 +44,9 @@ public class Racer {
 		
 		// Clamp leaving the value unchanged acts as a bounds check. Out-of-range IDs keep the
 		// "Player N" name.
-		if (Mathf.Clamp((int)characterID, 0, charNames.Length - 1) == (int)characterID)
+		if (Mathf.Clamp(characterID, 0, charNames.Length - 1) == characterID)
 		{
-			returnString = charNames[(int)characterID];
+			returnString = charNames[characterID];
 		}
 		
 		for (int i = 0; i < RacerList.Length; i++)
@@ -64,8 +64,8 @@ public class Racer {
 	public string getKartName()
 	{
 		string returnString = "Invisible Car";
-		if (Mathf.Clamp((int)kartID, 0, kartNames.Length - 1) == (int)kartID) {
-			returnString = kartNames[(int)kartID];
+		if (Mathf.Clamp(kartID, 0, kartNames.Length - 1) == kartID) {
+			returnString = kartNames[kartID];
 		}
 		
 		return returnString;
@@ -93,16 +93,16 @@ public class Racer {
 		float[] kartTopSpeedArray = new float[]	{ 31.0f,    33.0f,  29.0f,  38.0f,  36.0f,  27.0f };
 		float kartTopSpeed = 30f;
 
-		if (Mathf.Clamp((int)kartID, 0, kartWeightArray.Length - 1) == (int)kartID) {
-			kartTopSpeed=kartTopSpeedArray[(int)kartID];
-			kartDrift=kartDriftArray[(int)kartID];
+		if (Mathf.Clamp(kartID, 0, kartWeightArray.Length - 1) == kartID) {
+			kartTopSpeed=kartTopSpeedArray[kartID];
+			kartDrift=kartDriftArray[kartID];
 
-			kartWeight=kartWeightArray[(int)kartID];
-			kartTraction=kartTractionArray[(int)kartID];
+			kartWeight=kartWeightArray[kartID];
+			kartTraction=kartTractionArray[kartID];
 		}
 		
-		if (Mathf.Clamp((int)characterID, 0, charWeightArray.Length - 1) == (int)characterID) {
-			charWeight = charWeightArray[(int)characterID];
+		if (Mathf.Clamp(characterID, 0, charWeightArray.Length - 1) == characterID) {
+			charWeight = charWeightArray[characterID];
 		}
 		
 		kartWeight += charWeight;

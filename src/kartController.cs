@@ -129,7 +129,7 @@ public class kartController : MonoBehaviour
 		// Engine volume shrinks with the number of human players so split-screen engines don't
 		// stack up. Example: 1 player gives 0.5 and 4 players give sqrt(0.25)*0.5 = 0.25.
 		// Max(...,1) keeps a zero player count from dividing by zero.
-		GetComponent<AudioSource>().volume=Mathf.Sqrt(1.0f/Mathf.Max((int)GameController.humanPlayers,1))*0.5f;
+		GetComponent<AudioSource>().volume=Mathf.Sqrt(1.0f/Mathf.Max(GameController.humanPlayers,1))*0.5f;
 		
 		// Fewer human players means a farther draw distance: 1 player gives 1500+500 = 2000 and 4
 		// players give 375+500 = 875.
@@ -1129,10 +1129,10 @@ public class kartController : MonoBehaviour
 								if(!GameController.racer[i].car.GetComponent<kartController>().invincible)
 								{
 									GameObject lightningBuff=Instantiate(itemPrefabs[8],GameController.racer[i].car.transform.position,Quaternion.identity) as GameObject;
-									lightningBuff.GetComponent<DestroyAfterTime>().timeBeforeDestrucion=9.5f-(float)GameController.racer[i].car.GetComponent<kartController>().place;
+									lightningBuff.GetComponent<DestroyAfterTime>().timeBeforeDestrucion=9.5f-GameController.racer[i].car.GetComponent<kartController>().place;
 									lightningBuff.transform.parent=GameController.racer[i].car.transform;
 									
-									GameController.racer[i].car.GetComponent<kartController>().lightningLeft=9-(float)GameController.racer[i].car.GetComponent<kartController>().place;
+									GameController.racer[i].car.GetComponent<kartController>().lightningLeft=9-GameController.racer[i].car.GetComponent<kartController>().place;
 									
 									GameController.racer[i].car.GetComponent<kartController>().GetComponent<Rigidbody>().velocity=GameController.racer[i].car.GetComponent<kartController>().GetComponent<Rigidbody>().velocity*0.1f;
 									
@@ -1616,7 +1616,7 @@ public class kartController : MonoBehaviour
 		
 		// Progress is checkpoints passed + 1, minus the fraction of the current leg still left.
 		// Example: 4 passed and halfway along the leg gives 4.5.
-		rawPosition=(float)checkpointsPassed+1-
+		rawPosition=checkpointsPassed+1-
 		Vector3.Distance(transform.position,checkPointController.checkpointObjects[checkpointNext].transform.position)/
 		Vector3.Distance(checkPointController.checkpointObjects[checkpointPrev].transform.position,checkPointController.checkpointObjects[checkpointNext].transform.position);
 		
@@ -1701,7 +1701,7 @@ public class kartController : MonoBehaviour
 				// Table row from place and field size. With 8 racers the factor is 1, so row =
 				// place. With 4 racers it is about 1.667: place 2 gives row 3 and place 4 gives
 				// row 7. Place 1 is always row 1.
-				byte itemTableOption=(byte)Mathf.Round((float)place*(-0.16666667f*(float)GameController.totalPlayers+2.3333333f));
+				byte itemTableOption=(byte)Mathf.Round(place*(-0.16666667f*GameController.totalPlayers+2.3333333f));
 				
 				if(place==1)
 					itemTableOption=1;

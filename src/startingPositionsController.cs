@@ -18,7 +18,7 @@ public class startingPositionsController : MonoBehaviour {
 				} else {
 					// With no previous result the order is reversed by racer index: with 8
 					// players, racer 0 starts in slot 7 and racer 7 in slot 0.
-					positions[Mathf.RoundToInt((float)GameController.totalPlayers-1-i)] = i;
+					positions[Mathf.RoundToInt(GameController.totalPlayers-1-i)] = i;
 				}
 			}
 		}
