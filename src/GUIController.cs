@@ -749,7 +749,7 @@ public class GUIController : MonoBehaviour {
 		}
 		
 		// ID of the Save button; Back from anywhere else first moves the cursor onto it.
-		int cScreen = 300;
+		int optionsSaveButtonID = 300;
 		if(GameController.GUIMode == GameController.GUIModes.OptionsMenu)
 		{
 			menu_numberOfRows = 4;
@@ -975,7 +975,7 @@ public class GUIController : MonoBehaviour {
 			// saves and returns to the main menu.
 			if(back)
 			{
-				if(menu_IDHighlighted != cScreen)
+				if(menu_IDHighlighted != optionsSaveButtonID)
 				{
 					menu_rowHighlighted = (byte)(menu_numberOfRows - 1);
 					menu_optionHighlighted = 0;
@@ -996,7 +996,7 @@ public class GUIController : MonoBehaviour {
 		if(GameController.GUIMode == GameController.GUIModes.EditControlsMenu)
 		{
 		
-		int cEditScreen = 900;
+		int controlsSaveButtonID = 900;
 		// Filled below and never read.
 		int[] gamepadProblem = new int[4];
 		
@@ -1084,7 +1084,7 @@ public class GUIController : MonoBehaviour {
 			
 			mainStyle.font = font[0];
 			mainStyle.fontSize = h / 36;
-			DrawMenuButton(cEditScreen, new Rect(w / 50, h / 5 + 10 * (h / 16), 7 * w / 50, h / 18), 0, "Save", TextAnchor.MiddleCenter, 2, false);
+			DrawMenuButton(controlsSaveButtonID, new Rect(w / 50, h / 5 + 10 * (h / 16), 7 * w / 50, h / 18), 0, "Save", TextAnchor.MiddleCenter, 2, false);
 			DrawMenuButton(1000, new Rect(w / 50, h / 5 + 11 * (h / 16), 7 * w / 50, h / 18), 0, "Reset", TextAnchor.MiddleCenter, 1, false);
 			
 			if(confirm && gettingKey == -1)
@@ -1102,7 +1102,7 @@ public class GUIController : MonoBehaviour {
 					
 						// Arms key capture for the highlighted cell. Update then waits for the key
 						// and stores it.
-						if(menu_IDHighlighted != cEditScreen && menu_IDHighlighted != 1000)
+						if(menu_IDHighlighted != controlsSaveButtonID && menu_IDHighlighted != 1000)
 						{
 							if(gettingKey == -1)
 							{
@@ -1111,7 +1111,7 @@ public class GUIController : MonoBehaviour {
 						}
 					
 				}
-				if(menu_IDHighlighted == cEditScreen)
+				if(menu_IDHighlighted == controlsSaveButtonID)
 				{
 					GameController.SavePrefs();
 					GameController.LoadPrefs();
@@ -1149,7 +1149,7 @@ public class GUIController : MonoBehaviour {
 			// Back is ignored while capturing, so the back key itself can be bound.
 			if(back && gettingKey <= -1)
 			{
-				if(menu_IDHighlighted != cEditScreen)
+				if(menu_IDHighlighted != controlsSaveButtonID)
 				{
 					menu_rowHighlighted = 9;
 					menu_optionHighlighted = 0;
