@@ -510,11 +510,11 @@ public class GUIController : MonoBehaviour {
 			// otherwise.
 			if(pStage[i] == 2)
 			{
-				tempHighlighted = (byte)Mathf.Clamp(tempHighlighted, 0, Racer.kartNames.Length - 1);
+				tempHighlighted = Mathf.Clamp(tempHighlighted, 0, Racer.kartNames.Length - 1);
 			}
 			else
 			{
-				tempHighlighted = (byte)Mathf.Clamp(tempHighlighted, 0, Racer.charNames.Length - 1);
+				tempHighlighted = Mathf.Clamp(tempHighlighted, 0, Racer.charNames.Length - 1);
 			}
 			pHighlighted[i] = (byte)tempHighlighted;
 			

@@ -107,9 +107,7 @@ public class Racer {
 		
 		kartWeight += charWeight;
 		
-		float[] returnStats = new float[4] {kartTopSpeed, kartDrift, kartWeight, kartTraction};
-		
-		return returnStats;
+		return new float[4] {kartTopSpeed, kartDrift, kartWeight, kartTraction};
 	}
 
 	public static string getRacerNameUnbiased (int charID)
